@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets a starting velocity from an angle in degrees, measured counter-clockwise from +x.
+/// </summary>
+public class InitialVelocity : MonoBehaviour {
+
+    public float angle;
+    public float magnitude = 1f;
+
+    void Start() {
+        ApplyVelocity(angle, magnitude);
+    }
+
+    void Update() {
+
+    }
+
+    public void ApplyVelocity(float angle, float magnitude) {
+        // Degrees to radians, pi/180.
+        float angleRad = 0.0174532925f * angle;
+        Vector2 direction = new Vector2(Mathf.Cos(angleRad), Mathf.Sin(angleRad));
+
+        GetComponent<GravBody>().SetVelocity(direction * magnitude); 
+    }
+}
