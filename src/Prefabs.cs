@@ -8,6 +8,19 @@ using UnityEditor;
 public class Prefabs : UnityEngine.MonoBehaviour {
 
     public GameObject WaterParticle;
+    public GameObject GolfBall;
+    public GameObject ProjectionBullet;
+    public GameObject PortalParticle;
+    public GameObject Debris;
+    public GameObject GolfHole_1024;
+    public GameObject GolfHole_2048;
+    public GameObject GolfHole_2048_150;
+
+    // The scene's grab-particles object and sign panel.
+    public GameObject grabParticlesObject;
+    public SignCanvas signCanvas;
+
+    public static GameObject grabParticles;
 
     public static Prefabs Instance;
 
@@ -19,6 +32,10 @@ public class Prefabs : UnityEngine.MonoBehaviour {
     public static int PLANET_HOLE_TRIGGER_LAYER = 13;
     public static int GRAB_LAYER = 14;
     public static int GRAB_OVER_HOLE_LAYER = 15;
+    public static int PLANET_LAYER = 16;
+    public static int PLANET_OBJECT_LAYER = 17;
+    public static int PLANET_HOLE_LAYER = 18;
+    public static int DRAG_AREA_LAYER = 19;
     public static int BOTH_GRAV_BODY_LAYERS, ALL_GRAV_BODY_LAYERS;
 
     void Awake() {
@@ -34,6 +51,7 @@ public class Prefabs : UnityEngine.MonoBehaviour {
         }
 
         Instance = this;
+        grabParticles = grabParticlesObject;
 
 #if UNITY_EDITOR
 
@@ -59,6 +77,10 @@ public class Prefabs : UnityEngine.MonoBehaviour {
 
     void Start() {
 
+    }
+
+    public void ShowSign(Sign sign) {
+        signCanvas.Show(sign);
     }
 
     void Update() {

@@ -1,0 +1,165 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+/// <summary>
+/// Builds the prefabs and the level in code, as Unity would load them from the scene, in the order
+/// their scripts need to wake.
+/// </summary>
+public static class Level
+{
+    public static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent.transform);
+        }
+        go.transform.localPosition = new Vector3(x, y, z);
+        return go;
+    }
+
+    public static CircleCollider2D Circle(GameObject go, float radius, bool trigger)
+    {
+        CircleCollider2D c = go.AddComponent<CircleCollider2D>();
+        c.radius = radius;
+        c.isTrigger = trigger;
+        return c;
+    }
+
+    public static BoxCollider2D Box(GameObject go, float width, float height, bool trigger)
+    {
+        BoxCollider2D c = go.AddComponent<BoxCollider2D>();
+        c.size = new Vector2(width, height);
+        c.isTrigger = trigger;
+        return c;
+    }
+
+    private static GameObject Prefab(GameObject root)
+    {
+        Engine.MakePrefab(root);
+        return root;
+    }
+
+    private static GameObject GolfBallPrefab()
+    {
+        GameObject ball = Obj("GolfBall");
+        ball.AddComponent<GolfBall>();
+        ball.AddComponent<GravBody>();
+        ball.AddComponent<InitialVelocity>().magnitude = 0;
+        ball.AddComponent<Rigidbody2D>();
+        Circle(ball, 0.5f, false);
+        ball.AddComponent<SpriteRenderer>();
+        Obj("Particles", Obj("ParticlesParent", ball)).AddComponent<ParticleSystem>();
+        return Prefab(ball);
+    }
+
+    /// <summary>
+    /// A hole that points up: a trigger over the opening, a score area and a bottom to rest on.
+    /// </summary>
+    private static GameObject GolfHolePrefab(string name, float size)
+    {
+        GameObject hole = Obj(name);
+        hole.tag = "GolfHole";
+        hole.AddComponent<GolfHole>();
+        Box(Obj("HoleTrigger", hole, 0, -1f * size), 0.8f * size, 2.4f * size, true).gameObject.layer = Prefabs.PLANET_HOLE_TRIGGER_LAYER;
+        Box(Obj("ScoreArea", hole, 0, -1.3f * size), 1f * size, 0.8f * size, true);
+        Box(Obj("Bottom", hole, 0, -2f * size), 2f * size, 0.4f * size, false).gameObject.layer = Prefabs.PLANET_HOLE_LAYER;
+        return Prefab(hole);
+    }
+
+    private static GameObject SpritePrefab<T>(string name) where T : Component
+    {
+        GameObject go = Obj(name);
+        go.AddComponent<T>();
+        go.AddComponent<SpriteRenderer>();
+        return Prefab(go);
+    }
+
+    public static GeneratedPlanet Planet(string name, float x, float y, float radius, float atmosphere, string size)
+    {
+        GameObject planet = Obj(name, null, x, y);
+        GeneratedPlanet gp = planet.AddComponent<GeneratedPlanet>();
+        gp.planetEdtiorSettings = new PlanetEditorSettings();
+        gp.planetEdtiorSettings.size = size;
+        Circle(planet, radius, false);
+        Circle(Obj("Atmosphere", planet), atmosphere, true);
+        return gp;
+    }
+
+    /// <summary>
+    /// The layer matrix: bodies over a hole pass the planet's ground, grabbed bodies pass every
+    /// solid thing, and the UI layer touches nothing.
+    /// </summary>
+    private static void SetUpLayers()
+    {
+        Physics2D.IgnoreLayerCollision(Prefabs.GRAV_BODY_OVER_HOLE_LAYER, Prefabs.PLANET_LAYER);
+        int[] solid = { 0, Prefabs.GRAV_BODY_LAYER, Prefabs.GRAV_BODY_OVER_HOLE_LAYER, Prefabs.GRAB_LAYER, Prefabs.GRAB_OVER_HOLE_LAYER,
+            Prefabs.PLANET_LAYER, Prefabs.PLANET_OBJECT_LAYER, Prefabs.PLANET_HOLE_LAYER };
+        foreach (int layer in solid)
+        {
+            Physics2D.IgnoreLayerCollision(Prefabs.GRAB_LAYER, layer);
+            Physics2D.IgnoreLayerCollision(Prefabs.GRAB_OVER_HOLE_LAYER, layer);
+        }
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), layer);
+        }
+    }
+
+    public static void Build()
+    {
+        Screen.width = 1280;
+        Screen.height = 720;
+        Screen.dpi = 96;
+        SetUpLayers();
+        Engine.BeginLoad();
+
+        GameObject prefabsObject = Obj("Prefabs");
+        Prefabs prefabs = prefabsObject.AddComponent<Prefabs>();
+        prefabs.GolfBall = GolfBallPrefab();
+        prefabs.ProjectionBullet = SpritePrefab<ProjectionBullet>("ProjectionBullet");
+        prefabs.WaterParticle = SpritePrefab<WaterParticle>("WaterParticle");
+        prefabs.PortalParticle = SpritePrefab<PortalParticle>("PortalParticle");
+        prefabs.Debris = SpritePrefab<Debris>("Debris");
+        prefabs.GolfHole_1024 = GolfHolePrefab("GolfHole_1024", 1);
+        prefabs.GolfHole_2048 = GolfHolePrefab("GolfHole_2048", 2);
+        prefabs.GolfHole_2048_150 = GolfHolePrefab("GolfHole_2048_150", 1.5f);
+
+        Obj("GravManager").AddComponent<GravManager>();
+
+        GameObject camera = Obj("Main Camera", null, 0, 0, -50);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<FollowCamera>();
+        camera.AddComponent<CameraManager>();
+        camera.AddComponent<Antialiasing>();
+
+        GameObject gui = Obj("GUICanvas");
+        gui.AddComponent<CanvasScaler>();
+
+        GameObject controlsObject = Obj("Controls");
+        Controls controls = controlsObject.AddComponent<Controls>();
+        GameObject ballAiming = Obj("BallAiming", controlsObject);
+        controls.ballAiming = ballAiming.AddComponent<BallAiming>();
+        GameObject fingerAiming = Obj("FingerAiming", ballAiming, 0, 0, -20);
+        fingerAiming.layer = LayerMask.NameToLayer("UI");
+        fingerAiming.AddComponent<FingerAiming>();
+        Circle(fingerAiming, 1, true);
+        Obj("FingerGrab", fingerAiming);
+        GameObject cannonAiming = Obj("CannonAiming", controlsObject);
+        controls.cannonAiming = cannonAiming.AddComponent<CannonAiming>();
+        GameObject elements = Obj("CannonAimingElements", cannonAiming);
+        controls.cannonAiming.elements = elements.AddComponent<CannonAimingElements>();
+        foreach (string button in new[] { "TurnLeft", "TurnRight", "Fire" })
+        {
+            Obj(button, elements).AddComponent<SpriteRenderer>();
+        }
+
+        Obj("TrajectoryProjector").AddComponent<TrajectoryProjector>();
+
+        Planet("Planet", 0, -12, 10, 30, "1024");
+
+        Engine.EndLoad();
+    }
+}
