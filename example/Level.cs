@@ -128,7 +128,7 @@ public static class Level
 
         Obj("GravManager").AddComponent<GravManager>();
 
-        GameObject camera = Obj("Main Camera", null, 0, 0, -50);
+        GameObject camera = Obj("MainCamera", null, 0, 0, -50);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<FollowCamera>();
@@ -158,7 +158,15 @@ public static class Level
 
         Obj("TrajectoryProjector").AddComponent<TrajectoryProjector>();
 
-        Planet("Planet", 0, -12, 10, 30, "1024");
+        GeneratedPlanet planet = Planet("Planet", 0, -12, 10, 30, "1024");
+        // A pond on the ground a little right of the tee, facing outward.
+        GameObject water = Obj("Water", planet.gameObject, 10.5f * Mathf.Cos(75 * Mathf.Deg2Rad), 10.5f * Mathf.Sin(75 * Mathf.Deg2Rad));
+        water.transform.eulerAngles = new Vector3(0, 0, -15);
+        water.layer = Prefabs.WATER_TRIGGER_LAYER;
+        Box(water, 2.5f, 1, true);
+        water.AddComponent<WaterRotation>().splashColor = new Color(0.4f, 0.7f, 1);
+        Obj("WaterSprite", water).AddComponent<SpriteRenderer>();
+        Obj("WaterSprite_dark", water).AddComponent<SpriteRenderer>();
 
         Engine.EndLoad();
     }

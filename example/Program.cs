@@ -153,6 +153,11 @@ public static class Program
 
     private static object Read(object target, string name)
     {
+        int index;
+        if (target is IList && int.TryParse(name, out index))
+        {
+            return ((IList)target)[index];
+        }
         MemberInfo m = Lookup(target.GetType(), name);
         return m is FieldInfo ? ((FieldInfo)m).GetValue(target) : ((PropertyInfo)m).GetValue(target);
     }

@@ -64,6 +64,8 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 
 		if (Input.GetKeyDown(KeyCode.Alpha2))
 		{
+			// The resting ball is frozen; waking it lets the push move it.
+			activeBall.OnSleepExit();
 			activeBall.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(200, 200));
 		}
 	}

@@ -202,6 +202,10 @@ public class GolfBall : MonoBehaviour {
         }
 
         sleeping = false;
+        // Refilled as in Start, so the first steps of a new flight never count as rest.
+        for (int i = 0; i < velocityValues.Length; i++) {
+            velocityValues[i] = 1;
+        }
 
         spriteRenderer.color = originalColor;
         

@@ -140,6 +140,10 @@ namespace UnityEngine
             {
                 d += 360.0;
             }
+            if (d == 0)
+            {
+                d = 0;
+            }
             float f = (float)d;
             return f >= 360f ? f - 360f : f;
         }
