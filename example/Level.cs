@@ -107,6 +107,29 @@ public static class Level
         }
     }
 
+    /// <summary>
+    /// A heavier planet far right of the first, with a cannon under an opening in its top: planet, anchor,
+    /// cannon, basis, barrel with a hole trigger, a bottom and walls the ball rests between.
+    /// </summary>
+    private static void CannonPlanet()
+    {
+        GeneratedPlanet planet = Planet("CannonPlanet", 100, -12, 10, 30, "1024");
+        planet.acceleration = 40;
+        planet.spawnHole = false;
+        Box(Obj("Opening", planet.gameObject, 0, 8), 1.6f, 6, true).gameObject.layer = Prefabs.PLANET_HOLE_TRIGGER_LAYER;
+        GameObject cannonObject = Obj("Cannon", Obj("Anchor", planet.gameObject, 0, 5));
+        Cannon cannon = cannonObject.AddComponent<Cannon>();
+        GameObject barrel = Obj("Barrel", Obj("Basis", cannonObject));
+        Obj("Particles", barrel).AddComponent<ParticleSystem>();
+        GameObject hole = Obj("CannonHole", barrel, 0, 0.6f);
+        hole.tag = "CannonHole";
+        hole.AddComponent<CannonHole>().cannon = cannon;
+        Box(hole, 0.9f, 1.2f, true);
+        Box(Obj("BarrelBottom", barrel, 0, -0.2f), 1.4f, 0.4f, false).gameObject.layer = Prefabs.PLANET_HOLE_LAYER;
+        Box(Obj("BarrelLeft", barrel, -0.7f, 0.6f), 0.2f, 1.6f, false).gameObject.layer = Prefabs.PLANET_HOLE_LAYER;
+        Box(Obj("BarrelRight", barrel, 0.7f, 0.6f), 0.2f, 1.6f, false).gameObject.layer = Prefabs.PLANET_HOLE_LAYER;
+    }
+
     public static void Build()
     {
         Screen.width = 1280;
@@ -167,6 +190,8 @@ public static class Level
         water.AddComponent<WaterRotation>().splashColor = new Color(0.4f, 0.7f, 1);
         Obj("WaterSprite", water).AddComponent<SpriteRenderer>();
         Obj("WaterSprite_dark", water).AddComponent<SpriteRenderer>();
+
+        CannonPlanet();
 
         Engine.EndLoad();
     }

@@ -73,12 +73,12 @@ public class CameraManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike the overload with a body, this leaves activeCamera null, so scroll events are ignored
-    /// and DisableCamera or EnableCamera would throw.
+    /// Follows the body the follow camera already has, and makes it the active camera again.
     /// </summary>
     public void FollowCamera() {
         DisableAll();
         followCamera.enabled = true;
+        activeCamera = followCamera;
         followCamera.SetLocked(false);
     }
 

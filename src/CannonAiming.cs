@@ -17,6 +17,8 @@ public class CannonAiming : MonoBehaviour
 
 	void Update ()
 	{
+		UpdatePosition();
+
 		int dir = turnLeft - turnRight;
 		if (dir == 0)
 		{

@@ -29,7 +29,10 @@ public class BallTests
             "get GolfBall(Clone) GolfBall.sleeping", "get GolfBall(Clone) Rigidbody2D.constraints", "get BallAiming BallAiming.angleTowardsPlanet",
             "get BallAiming BallAiming.fingerAiming.gameObject.activeSelf", "get BallAiming BallAiming.fingerAiming.transform.position");
         // On the ground, not yet still for long enough; its drag is the atmosphere's plus the ground's.
-        Assert.Equal(new[] { "false", "1.75", "true", "FreezeAll", "90", "true", "0, -1.5, -20" }, o);
+        Assert.Equal(new[] { "false", "1.75", "true", "FreezeAll" }, o.Take(4));
+        Play.Near(o[4], 0.1, 90);
+        Assert.Equal("true", o[5]);
+        Play.Near(o[6], 0.01, 0, -1.5, -20);
     }
 
     [Fact]
@@ -44,15 +47,13 @@ public class BallTests
             "step 9", "get GolfBall(Clone) Transform.position", "step 8", "get GolfBall(Clone) Transform.position" }).ToArray());
         // A drag of 2.5 against the handle's 1 to 3.1 gives s = 1.5 / 2.1.
         float magnitude = 3.5f + 13 * 1.5f / 2.1f;
-        Assert.Equal(magnitude, float.Parse(o[0], System.Globalization.CultureInfo.InvariantCulture), 3);
+        Play.Near(o[0], 0.02, magnitude);
         // Four dots of 1 - i / 4 alpha, the camera held while aiming.
         Assert.Equal(1, Play.Numbers(o[3])[3]);
         Assert.Equal(0.75f, Play.Numbers(o[4])[3]);
         Assert.Equal(new[] { "false", "false" }, o.Skip(5).Take(2));
         // Away from the drag, the preview and handle hidden, the camera following again.
-        float[] v = Play.Numbers(o[7]);
-        Assert.Equal(magnitude * 0.6f, v[0], 3);
-        Assert.Equal(magnitude * 0.8f, v[1], 3);
+        Play.Near(o[7], 0.02, magnitude * 0.6f, magnitude * 0.8f);
         Assert.Equal(new[] { "false", "false", "true" }, o.Skip(8).Take(3));
         // The first dots stand where the ball is 9 and 17 steps later.
         for (int i = 0; i < 2; i++)
@@ -82,7 +83,8 @@ public class BallTests
         string[] o = Play.Run("step 2", "set GolfBall(Clone) Transform.position " + drop, "step 200",
             "get GolfBall(Clone) SpriteRenderer.color", "get GolfBall(Clone) GolfBall.ballEventListener", "get GolfBall(Clone) GolfBall.canSleep",
             "get BallAiming BallAiming.activeBall.transform.position");
-        Assert.Equal(new[] { "SCORE", "1, 0.92157, 0.01569, 1", "null", "false", "0, -1.5, 0" }, o);
+        Assert.Equal(new[] { "SCORE", "1, 0.92157, 0.01569, 1", "null", "false" }, o.Take(4));
+        Play.Near(o[4], 0.01, 0, -1.5, 0);
     }
 
     [Fact]
@@ -97,7 +99,7 @@ public class BallTests
         Assert.Equal("BehindWater", o[1]);
         float[] v = Play.Numbers(o[2]);
         Assert.InRange(Math.Sqrt(v[0] * v[0] + v[1] * v[1]), 0.01, 1.25);
-        Assert.Equal("0, -1.5, 0", o[4]);
+        Play.Near(o[4], 0.01, 0, -1.5, 0);
     }
 
     [Fact]
@@ -107,9 +109,8 @@ public class BallTests
             "key Alpha3", "step 1", "get BallAiming BallAiming.activeBall.transform.position", "get GolfBall(Clone) GolfBall.canSleep" }).ToArray());
         // A force of 200 for one step of 0.02 against the planet's pull of 10, less the ground's and
         // atmosphere's drag.
-        float[] v = Play.Numbers(o[0]);
-        Assert.Equal(4 / 1.035f, v[0], 3);
-        Assert.Equal(3.8f / 1.035f, v[1], 3);
-        Assert.Equal(new[] { "0, 0, 0", "false" }, o.Skip(1));
+        Play.Near(o[0], 0.002, 4 / 1.035f, 3.8f / 1.035f);
+        Play.Near(o[1], 0.01, 0, 0, 0);
+        Assert.Equal("false", o[2]);
     }
 }

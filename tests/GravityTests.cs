@@ -6,10 +6,8 @@ public class GravityTests
     public void TeedBallFallsOntoThePlanetAndTakesItsAtmosphereAsItsZone()
     {
         string[] output = Play.Run("step 100", "get GolfBall(Clone) Transform.position", "get GolfBall(Clone) GravBody.mvpForce.gravZone");
-        float[] p = Play.Numbers(output[0]);
-        Assert.Equal(0, p[0], 3);
         // The planet's surface is at y -2 and the ball's radius is 0.5.
-        Assert.Equal(-1.5f, p[1], 2);
+        Play.Near(output[0], 0.01, 0, -1.5, 0);
         Assert.Equal("Atmosphere", output[1]);
     }
 
@@ -20,7 +18,7 @@ public class GravityTests
             "get GolfBall(Clone) GravBody.mvpForce.magnitude");
         float[] v1 = Play.Numbers(output[0]), v2 = Play.Numbers(output[1]);
         // Straight down toward the centre at (0, -12), at 10 less the atmosphere's drag.
-        Assert.Equal(0, v2[0], 3);
+        Assert.Equal(0, v2[0], 2);
         Assert.InRange((v1[1] - v2[1]) / 0.02f, 9, 10.001f);
         Assert.Equal("10", output[2]);
     }

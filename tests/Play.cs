@@ -35,4 +35,17 @@ public static class Play
     {
         return line.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
     }
+
+    /// <summary>
+    /// Asserts a printed value's numbers, each within the tolerance.
+    /// </summary>
+    public static void Near(string line, double tolerance, params double[] expected)
+    {
+        float[] n = Numbers(line);
+        Xunit.Assert.Equal(expected.Length, n.Length);
+        for (int i = 0; i < n.Length; i++)
+        {
+            Xunit.Assert.InRange(n[i], expected[i] - tolerance, expected[i] + tolerance);
+        }
+    }
 }
