@@ -160,6 +160,12 @@ public static class Level
 
         GameObject gui = Obj("GUICanvas");
         gui.AddComponent<CanvasScaler>();
+        Obj("GUIElement", gui).AddComponent<GUIDeviceOrientator>();
+        // The flip button rides with the camera, in front of everything, at the view's top right.
+        GameObject flip = Obj("FlipButton", camera, 8, 4, 10);
+        flip.layer = LayerMask.NameToLayer("UI");
+        flip.AddComponent<FlipButton>();
+        Box(flip, 2, 2, true);
 
         GameObject controlsObject = Obj("Controls");
         Controls controls = controlsObject.AddComponent<Controls>();
