@@ -130,6 +130,93 @@ public static class Level
         Box(Obj("BarrelRight", barrel, 0.7f, 0.6f), 0.2f, 1.6f, false).gameObject.layer = Prefabs.PLANET_HOLE_LAYER;
     }
 
+    /// <summary>
+    /// A place on a planet's surface, height above it, at an angle from its centre.
+    /// </summary>
+    private static Vector3 OnSurface(GeneratedPlanet planet, float angle, float height)
+    {
+        float a = angle * Mathf.Deg2Rad;
+        return new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * (10 + height);
+    }
+
+    private static GameObject Sprite(string name, GameObject parent, float x = 0, float y = 0)
+    {
+        GameObject go = Obj(name, parent, x, y);
+        go.AddComponent<SpriteRenderer>();
+        return go;
+    }
+
+    /// <summary>
+    /// A crate, a sign and its panel, a flat-gravity platform and a rock on the first planet; two
+    /// linked portals and a rocket out in space.
+    /// </summary>
+    private static void WorldObjects(GeneratedPlanet planet, Prefabs prefabs, CanvasGroup guiGroup)
+    {
+        GameObject grabParticles = Obj("GrabParticles");
+        grabParticles.AddComponent<ParticleSystem>();
+        grabParticles.SetActive(false);
+        prefabs.grabParticlesObject = grabParticles;
+
+        Vector3 p = OnSurface(planet, 135, 0.8f);
+        GameObject crate = Sprite("Crate", planet.gameObject, p.x, p.y);
+        crate.AddComponent<GravBody>();
+        crate.AddComponent<Grabbable>();
+        Box(crate, 1, 1, false);
+
+        p = OnSurface(planet, 115, 1);
+        GameObject sign = Obj("Sign", planet.gameObject, p.x, p.y);
+        sign.AddComponent<Sign>().text = "Mind the water";
+        sign.AddComponent<Animator>();
+        Box(sign, 1.5f, 1.5f, true);
+        Sprite("Glow", sign).AddComponent<SpriteGlow>();
+        Sprite("Mark", sign, 0, 1).AddComponent<SpriteGlow>();
+        Obj("SignSpawn", sign, 0, 1.5f);
+
+        GameObject panel = Obj("SignCanvas");
+        SignCanvas signCanvas = panel.AddComponent<SignCanvas>();
+        GameObject image = Obj("SignImage", panel);
+        Box(image, 400, 300, true).enabled = false;
+        Obj("SignText", image).AddComponent<Text>();
+        signCanvas.signImage = image.transform;
+        signCanvas.guiCanvasGroup = guiGroup;
+        panel.SetActive(false);
+        prefabs.signCanvas = signCanvas;
+
+        p = OnSurface(planet, 30, 0.3f);
+        GameObject platform = Obj("Platform", planet.gameObject, p.x, p.y);
+        platform.transform.eulerAngles = new Vector3(0, 0, -60);
+        PlanetObject planetObject = platform.AddComponent<PlanetObject>();
+        planetObject.groundDrag = true;
+        planetObject.flatGravity = true;
+        Box(platform, 6, 0.6f, false);
+
+        p = OnSurface(planet, 200, 0.3f);
+        GameObject rock = Obj("Rock", planet.gameObject, p.x, p.y);
+        rock.AddComponent<UsePlanetGroundDrag>();
+        Circle(rock, 0.6f, false);
+
+        GameObject entry = Obj("PortalA", null, -40, 40);
+        GameObject exit = Obj("PortalB", null, 40, 40);
+        exit.transform.eulerAngles = new Vector3(0, 0, 180);
+        foreach (GameObject portal in new[] { entry, exit })
+        {
+            portal.AddComponent<Portal>();
+            Box(portal, 1, 3, true);
+            Sprite("Beam", portal, 0.5f, 0);
+        }
+        entry.GetComponent<Portal>().linkedPortal = exit.GetComponent<Portal>();
+
+        GameObject rocket = Sprite("Rocket", null, -100, 60);
+        rocket.AddComponent<Rigidbody2D>();
+        rocket.AddComponent<GravBody>();
+        rocket.AddComponent<Rocket>();
+        Box(rocket, 0.6f, 1.5f, false);
+        foreach (string booster in new[] { "left", "right", "forward", "back" })
+        {
+            Sprite(booster, rocket).SetActive(false);
+        }
+    }
+
     public static void Build()
     {
         Screen.width = 1280;
@@ -160,6 +247,7 @@ public static class Level
 
         GameObject gui = Obj("GUICanvas");
         gui.AddComponent<CanvasScaler>();
+        CanvasGroup guiGroup = gui.AddComponent<CanvasGroup>();
         Obj("GUIElement", gui).AddComponent<GUIDeviceOrientator>();
         // The flip button rides with the camera, in front of everything, at the view's top right.
         GameObject flip = Obj("FlipButton", camera, 8, 4, 10);
@@ -198,6 +286,7 @@ public static class Level
         Obj("WaterSprite_dark", water).AddComponent<SpriteRenderer>();
 
         CannonPlanet();
+        WorldObjects(planet, prefabs, guiGroup);
 
         Engine.EndLoad();
     }

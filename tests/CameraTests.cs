@@ -25,7 +25,7 @@ public class CameraTests
     [Fact]
     public void FollowingLooksPastTheBallTurnsWithItsPlanetAndZoomsWithItsSpeed()
     {
-        string[] o = Play.Run("step 2", "set GolfBall(Clone) Transform.position 8,-4", "step 300", "get GolfBall(Clone) Transform.position",
+        string[] o = Play.Run("step 2", "set GolfBall(Clone) Transform.position 6,-1.6", "step 300", "get GolfBall(Clone) Transform.position",
             "get MainCamera Transform.position", "get MainCamera Transform.eulerAngles", "get MainCamera Camera.orthographicSize",
             "set GolfBall(Clone) Rigidbody2D.constraints None", "set GolfBall(Clone) Rigidbody2D.velocity 0,30", "step 20", "get MainCamera Camera.orthographicSize");
         float[] ball = Play.Numbers(o[0]);
