@@ -168,7 +168,7 @@ public static class Level
         sign.AddComponent<Sign>().text = "Mind the water";
         sign.AddComponent<Animator>();
         Box(sign, 1.5f, 1.5f, true);
-        Sprite("Glow", sign).AddComponent<SpriteGlow>();
+        Sprite("Glow", sign).AddComponent<SpriteGlow>().glowColor = new Color(1, 0.9f, 0.4f);
         Sprite("Mark", sign, 0, 1).AddComponent<SpriteGlow>();
         Obj("SignSpawn", sign, 0, 1.5f);
 
@@ -217,6 +217,36 @@ public static class Level
         }
     }
 
+    /// <summary>
+    /// A debris ring, god rays, a background and a storm cloud on the first planet; the star field;
+    /// a particle system sorted to the back.
+    /// </summary>
+    private static void Decorations(GeneratedPlanet planet)
+    {
+        Obj("DebrisRing", planet.gameObject).AddComponent<DebrisRing>().radius = 14;
+
+        GameObject ray = Sprite("GodRay", null);
+        Engine.MakePrefab(ray);
+        Obj("GodRaySystem", planet.gameObject).AddComponent<GodRaySystem>().godRayPrefab = ray;
+
+        Sprite("PlanetBackground", planet.gameObject).AddComponent<PlanetBackground>();
+
+        GameObject bolt = Sprite("LightningBolt", null);
+        bolt.AddComponent<LightningBolt>();
+        Engine.MakePrefab(bolt);
+        Vector3 p = OnSurface(planet, 60, 13);
+        GameObject cloud = Sprite("Cloud", planet.gameObject, p.x, p.y);
+        cloud.transform.eulerAngles = new Vector3(0, 0, -30);
+        cloud.AddComponent<Cloud>().lightningBoltPrefab = bolt;
+
+        Obj("StarBackground").AddComponent<StarBackground>();
+
+        GameObject particles = Obj("ParticleTest");
+        particles.AddComponent<ParticleSystem>();
+        particles.AddComponent<Renderer>();
+        particles.AddComponent<ParticleTest>();
+    }
+
     public static void Build()
     {
         Screen.width = 1280;
@@ -232,6 +262,7 @@ public static class Level
         prefabs.WaterParticle = SpritePrefab<WaterParticle>("WaterParticle");
         prefabs.PortalParticle = SpritePrefab<PortalParticle>("PortalParticle");
         prefabs.Debris = SpritePrefab<Debris>("Debris");
+        prefabs.Debris.GetComponent<SpriteRenderer>().sortingLayerName = "DebrisFront";
         prefabs.GolfHole_1024 = GolfHolePrefab("GolfHole_1024", 1);
         prefabs.GolfHole_2048 = GolfHolePrefab("GolfHole_2048", 2);
         prefabs.GolfHole_2048_150 = GolfHolePrefab("GolfHole_2048_150", 1.5f);
@@ -287,6 +318,7 @@ public static class Level
 
         CannonPlanet();
         WorldObjects(planet, prefabs, guiGroup);
+        Decorations(planet);
 
         Engine.EndLoad();
     }

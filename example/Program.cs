@@ -79,13 +79,32 @@ public static class Program
     {
         string[] names = words[2].Split('.');
         Type type = TypeNamed(names[0]);
-        GameObject go = Find(words[1]);
-        object target = type == typeof(GameObject) ? go : go.GetComponent(type);
-        if (target == null)
+        object target = null;
+        int first = 1;
+        if (type == typeof(GameObject))
         {
-            throw new ArgumentException(words[1] + " has no " + names[0]);
+            target = Find(words[1]);
         }
-        for (int i = 1; i < names.Length - 1; i++)
+        else if (typeof(Component).IsAssignableFrom(type))
+        {
+            target = Find(words[1]).GetComponent(type);
+            if (target == null)
+            {
+                throw new ArgumentException(words[1] + " has no " + names[0]);
+            }
+        }
+        else if (words[0] == "get" && names.Length == 2)
+        {
+            // A static member of an engine class, such as GUI.labels; PATH is not used.
+            Console.WriteLine(Format(Read(type, null, names[1])));
+            return;
+        }
+        else
+        {
+            target = Read(type, null, names[1]);
+            first = 2;
+        }
+        for (int i = first; i < names.Length - 1; i++)
         {
             target = Read(target, names[i]);
         }
@@ -158,7 +177,12 @@ public static class Program
         {
             return ((IList)target)[index];
         }
-        MemberInfo m = Lookup(target.GetType(), name);
+        return Read(target.GetType(), target, name);
+    }
+
+    private static object Read(Type type, object target, string name)
+    {
+        MemberInfo m = Lookup(type, name);
         return m is FieldInfo ? ((FieldInfo)m).GetValue(target) : ((PropertyInfo)m).GetValue(target);
     }
 
