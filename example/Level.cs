@@ -195,9 +195,11 @@ public static class Level
         rock.AddComponent<UsePlanetGroundDrag>();
         Circle(rock, 0.6f, false);
 
+        // A flipped portal in space, linked to one beside the cannon planet that turns the view to it.
         GameObject entry = Obj("PortalA", null, -40, 40);
-        GameObject exit = Obj("PortalB", null, 40, 40);
-        exit.transform.eulerAngles = new Vector3(0, 0, 180);
+        entry.transform.localScale = new Vector3(-1, 1, 1);
+        GameObject exit = Obj("PortalB", GameObject.Find("CannonPlanet"), 15, 0);
+        exit.transform.eulerAngles = new Vector3(0, 0, 270);
         foreach (GameObject portal in new[] { entry, exit })
         {
             portal.AddComponent<Portal>();
@@ -205,6 +207,7 @@ public static class Level
             Sprite("Beam", portal, 0.5f, 0);
         }
         entry.GetComponent<Portal>().linkedPortal = exit.GetComponent<Portal>();
+        exit.GetComponent<Portal>().applyPlanetRotation = true;
 
         GameObject rocket = Sprite("Rocket", null, -100, 60);
         rocket.AddComponent<Rigidbody2D>();

@@ -23,6 +23,15 @@ public class BallTests
     }
 
     [Fact]
+    public void PlanetSpawnsTheHolePrefabOfItsSize()
+    {
+        string[] o = Play.Run("set Planet GeneratedPlanet.planetEdtiorSettings.size 2048_150", "step 1",
+            "get Planet/GolfHole_2048_150(Clone) GolfHole.enabled", "get Planet/GolfHole_1024(Clone) GolfHole.enabled");
+        Assert.Equal("true", o[0]);
+        Assert.StartsWith("error", o[1]);
+    }
+
+    [Fact]
     public void BallComesToRestOnTheGroundAndShowsTheHandle()
     {
         string[] o = Play.Run("step 40", "get GolfBall(Clone) GolfBall.sleeping", "get GolfBall(Clone) Rigidbody2D.drag", "step 60",
@@ -92,14 +101,15 @@ public class BallTests
     {
         // A gentle shot to the right rolls into the pond; it enters on the 15th step.
         string[] o = Play.Run(Press.Concat(new[] { "mouse -1.2 -1.5", "step 1", "up", "step 15",
-            "get WaterParticle(Clone) SpriteRenderer.color", "step 30", "get GolfBall(Clone) SpriteRenderer.sortingLayerName",
+            "get WaterParticle(Clone) SpriteRenderer.color", "get - Engine.scene", "step 30", "get GolfBall(Clone) SpriteRenderer.sortingLayerName",
             "get GolfBall(Clone) Rigidbody2D.velocity", "get BallAiming BallAiming.activeBall", "step 50",
             "get BallAiming BallAiming.activeBall.transform.position" }).ToArray());
         Assert.Equal("0.4, 0.7, 1, 1", o[0]);
-        Assert.Equal("BehindWater", o[1]);
-        float[] v = Play.Numbers(o[2]);
+        Assert.Equal(50, o[1].Trim('[', ']').Split(", ").Count(x => x == "WaterParticle(Clone)"));
+        Assert.Equal("BehindWater", o[2]);
+        float[] v = Play.Numbers(o[3]);
         Assert.InRange(Math.Sqrt(v[0] * v[0] + v[1] * v[1]), 0.01, 1.25);
-        Play.Near(o[4], 0.01, 0, -1.5, 0);
+        Play.Near(o[5], 0.01, 0, -1.5, 0);
     }
 
     [Fact]

@@ -17,26 +17,29 @@ public class CannonTests
     {
         string[] o = Play.Run(Capture.Concat(new[] { "get GolfBall(Clone) GravBody.isInCannon", "step 45", "get Controls Controls.state",
             "get Controls Controls.ballAiming.gameObject.activeSelf", "get CannonAiming GameObject.activeSelf", "get MainCamera CannonAimingCamera.enabled",
-            "step 200", "get Cannon Transform.localPosition", "get TrajectoryProjector TrajectoryProjector.projectionBullets.0.targetPosition",
+            "get CannonAiming/CannonAimingElements/Fire SpriteRenderer.color", "step 200", "get Cannon Transform.localPosition", "get TrajectoryProjector TrajectoryProjector.projectionBullets.0.targetPosition",
             "get CannonAiming Transform.position", "call CannonAiming CannonAiming.OnTurnLeft false", "step 50", "call CannonAiming CannonAiming.OnTurnLeft true",
             "get TrajectoryProjector TrajectoryProjector.projectionBullets.0.targetPosition" }).ToArray());
-        Assert.Equal(new[] { "true", "Cannon", "false", "true", "true", "0, 3.8, 0" }, o.Take(6));
+        Assert.Equal(new[] { "true", "Cannon", "false", "true", "true" }, o.Take(5));
+        // The controls have faded in, as the cannon rises to 3.8.
+        Assert.Equal("1, 1, 1, 1", o[5]);
+        Assert.Equal("0, 3.8, 0", o[6]);
         // The preview follows the turn; the controls sit on the barrel's pivot.
-        Assert.NotEqual(o[6], o[8]);
-        Assert.Equal("100, -1.4, -30", o[7]);
+        Assert.NotEqual(o[7], o[9]);
+        Assert.Equal("100, -1.4, -30", o[8]);
 
         string[] fired = Play.Run(Capture.Concat(AimAndFire).Concat(new[] { "get GolfBall(Clone) Rigidbody2D.velocity", "get Controls Controls.state",
             "get TrajectoryProjector TrajectoryProjector.projectionBullets.0.gameObject.activeSelf", "get MainCamera CannonFollowCamera.enabled",
-            "step 400", "get MainCamera FollowCamera.enabled", "get Cannon Cannon.state", "get GolfBall(Clone) Transform.position" }).ToArray());
+            "get Controls Controls.cannonAiming.elements.alpha", "step 400", "get MainCamera FollowCamera.enabled", "get Cannon Cannon.state", "get GolfBall(Clone) Transform.position" }).ToArray());
         // Never past 80 degrees; launched along the barrel at 25, less one step of pull and drag.
         Assert.Equal("80", fired[0]);
         double angle = double.Parse(fired[1], CultureInfo.InvariantCulture) * Math.PI / 180;
         float[] v = Play.Numbers(fired[2]);
         Assert.Equal(25 * Math.Cos(angle) / 1.005, v[0], 1);
-        Assert.Equal(new[] { "Ball", "false", "true", "true", "IsIn" }, fired.Skip(3).Take(5));
+        Assert.Equal(new[] { "Ball", "false", "true", "0", "true", "IsIn" }, fired.Skip(3).Take(6));
 
         // From where it rests, the next shot launches as usual.
-        float[] rest = Play.Numbers(fired[8]);
+        float[] rest = Play.Numbers(fired[9]);
         float dx = rest[0] - 100, dy = rest[1] + 12, d = (float)Math.Sqrt(dx * dx + dy * dy);
         string at = "mouse " + rest[0].ToString(CultureInfo.InvariantCulture) + " " + rest[1].ToString(CultureInfo.InvariantCulture);
         string pull = "mouse " + (rest[0] - dx / d * 2).ToString(CultureInfo.InvariantCulture) + " " + (rest[1] - dy / d * 2).ToString(CultureInfo.InvariantCulture);

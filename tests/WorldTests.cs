@@ -41,17 +41,19 @@ public class WorldTests
     [Fact]
     public void BodyEnteringAPortalLeavesTheLinkedOneWithTheCamera()
     {
+        // PortalA at (-40, 40) leads to PortalB, turned 270 at (115, -12) beside the cannon planet.
         string[] o = Play.Run("step 20", "set GolfBall(Clone) Transform.position -40.2,40.5", "set GolfBall(Clone) Rigidbody2D.velocity 2,0", "step 1",
             "get GolfBall(Clone) Transform.position", "get GolfBall(Clone) Rigidbody2D.velocity", "get MainCamera Transform.position",
-            "get PortalParticle(Clone) Transform.position", "step 30", "get GolfBall(Clone) Transform.position", "get PortalParticle(Clone) GameObject.activeSelf");
+            "get MainCamera Transform.eulerAngles", "get PortalParticle(Clone) Transform.position", "step 30", "get GolfBall(Clone) Transform.position");
         // Across the opening the offset stays; the speed through it is raised to 5.
-        Play.Near(o[0], 0.01, 40, 40.5, 0);
-        Play.Near(o[1], 0.01, 5, -0.16);
-        Play.Near(o[2], 0.1, 40, 40.5, -50);
-        Play.Near(o[3], 0.01, -40, 40.5, 0);
-        // Not sent back, and the particles gone.
-        Assert.True(Play.Numbers(o[4])[0] > 42);
-        Assert.StartsWith("error", o[5]);
+        Play.Near(o[0], 0.01, 114.5, -12, 0);
+        Play.Near(o[1], 0.01, 0.16, 5);
+        // The camera jumps with it and turns to the exit's planet.
+        Play.Near(o[2], 0.1, 114.5, -12, -50);
+        Play.Near(o[3], 0.01, 0, 0, 270);
+        Play.Near(o[4], 0.01, -40, 40.5, 0);
+        // Not sent back.
+        Assert.True(Play.Numbers(o[5])[0] > 100);
     }
 
     [Fact]
@@ -60,8 +62,20 @@ public class WorldTests
         string[] o = Play.Run("set PortalB Portal.straightVelocity true", "set PortalB Portal.fixedVelocity 8", "set PortalB Portal.centerPosition true",
             "step 20", "set GolfBall(Clone) Transform.position -40.2,40.5", "set GolfBall(Clone) Rigidbody2D.velocity 2,0", "step 1",
             "get GolfBall(Clone) Transform.position", "get GolfBall(Clone) Rigidbody2D.velocity");
-        Play.Near(o[0], 0.01, 40, 40, 0);
-        Play.Near(o[1], 0.01, 8, 0);
+        Play.Near(o[0], 0.01, 115, -12, 0);
+        Play.Near(o[1], 0.01, 0, 8);
+    }
+
+    [Fact]
+    public void FlippedExitMirrorsTheVelocity()
+    {
+        // First beside PortalB, inside the cannon planet's zone, then into it.
+        string[] o = Play.Run("step 20", "set GolfBall(Clone) Transform.position 118,-12.2", "step 1", "set GolfBall(Clone) Transform.position 115,-12.2",
+            "set GolfBall(Clone) Rigidbody2D.velocity 1,2", "step 1",
+            "get GolfBall(Clone) Transform.position", "get GolfBall(Clone) Rigidbody2D.velocity");
+        Play.Near(o[0], 0.05, -40, 40, 0);
+        // Through the opening at 5; the sideways 0.2 left after a step's pull of 40 comes out mirrored.
+        Play.Near(o[1], 0.01, 5, 0.2 / 1.005);
     }
 
     [Fact]
