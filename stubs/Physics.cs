@@ -182,20 +182,14 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
-        public Rigidbody2D rigidbody;
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
         public float fraction;
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics2D
@@ -217,8 +211,6 @@ namespace UnityEngine
         {
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
         internal static void Reset()
         {
@@ -441,8 +433,6 @@ namespace UnityEngine
             {
                 Collision2D c = new Collision2D();
                 c.collider = other;
-                c.otherCollider = own;
-                c.rigidbody = other.attachedRigidbody;
                 argument = c;
             }
             Engine.Send(own.gameObject, message, argument);
@@ -462,7 +452,6 @@ namespace UnityEngine
                 {
                     RaycastHit2D hit = new RaycastHit2D();
                     hit.collider = c;
-                    hit.point = shape.center;
                     hits.Add(hit);
                 }
             }
@@ -504,7 +493,6 @@ namespace UnityEngine
                     hit.collider = c;
                     hit.distance = t;
                     hit.fraction = t / length;
-                    hit.point = origin + dir * t;
                     hits.Add(hit);
                 }
             }
