@@ -131,15 +131,15 @@ public static class Level
     }
 
     /// <summary>
-    /// A place on a planet's surface, height above it, at an angle from its centre.
+    /// A place on a planet of radius 10, relative to its centre: height above the surface, at an angle.
     /// </summary>
-    private static Vector3 OnSurface(GeneratedPlanet planet, float angle, float height)
+    private static Vector3 OnSurface(float angle, float height)
     {
         float a = angle * Mathf.Deg2Rad;
         return new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * (10 + height);
     }
 
-    private static GameObject Sprite(string name, GameObject parent, float x = 0, float y = 0)
+    private static GameObject WithSprite(string name, GameObject parent, float x = 0, float y = 0)
     {
         GameObject go = Obj(name, parent, x, y);
         go.AddComponent<SpriteRenderer>();
@@ -157,19 +157,19 @@ public static class Level
         grabParticles.SetActive(false);
         prefabs.grabParticlesObject = grabParticles;
 
-        Vector3 p = OnSurface(planet, 135, 0.8f);
-        GameObject crate = Sprite("Crate", planet.gameObject, p.x, p.y);
+        Vector3 p = OnSurface(135, 0.8f);
+        GameObject crate = WithSprite("Crate", planet.gameObject, p.x, p.y);
         crate.AddComponent<GravBody>();
         crate.AddComponent<Grabbable>();
         Box(crate, 1, 1, false);
 
-        p = OnSurface(planet, 115, 1);
+        p = OnSurface(115, 1);
         GameObject sign = Obj("Sign", planet.gameObject, p.x, p.y);
         sign.AddComponent<Sign>().text = "Mind the water";
         sign.AddComponent<Animator>();
         Box(sign, 1.5f, 1.5f, true);
-        Sprite("Glow", sign).AddComponent<SpriteGlow>().glowColor = new Color(1, 0.9f, 0.4f);
-        Sprite("Mark", sign, 0, 1).AddComponent<SpriteGlow>();
+        WithSprite("Glow", sign).AddComponent<SpriteGlow>().glowColor = new Color(1, 0.9f, 0.4f);
+        WithSprite("Mark", sign, 0, 1).AddComponent<SpriteGlow>();
         Obj("SignSpawn", sign, 0, 1.5f);
 
         GameObject panel = Obj("SignCanvas");
@@ -182,7 +182,7 @@ public static class Level
         panel.SetActive(false);
         prefabs.signCanvas = signCanvas;
 
-        p = OnSurface(planet, 30, 0.3f);
+        p = OnSurface(30, 0.3f);
         GameObject platform = Obj("Platform", planet.gameObject, p.x, p.y);
         platform.transform.eulerAngles = new Vector3(0, 0, -60);
         PlanetObject planetObject = platform.AddComponent<PlanetObject>();
@@ -190,7 +190,7 @@ public static class Level
         planetObject.flatGravity = true;
         Box(platform, 6, 0.6f, false);
 
-        p = OnSurface(planet, 200, 0.3f);
+        p = OnSurface(200, 0.3f);
         GameObject rock = Obj("Rock", planet.gameObject, p.x, p.y);
         rock.AddComponent<UsePlanetGroundDrag>();
         Circle(rock, 0.6f, false);
@@ -204,19 +204,19 @@ public static class Level
         {
             portal.AddComponent<Portal>();
             Box(portal, 1, 3, true);
-            Sprite("Beam", portal, 0.5f, 0);
+            WithSprite("Beam", portal, 0.5f, 0);
         }
         entry.GetComponent<Portal>().linkedPortal = exit.GetComponent<Portal>();
         exit.GetComponent<Portal>().applyPlanetRotation = true;
 
-        GameObject rocket = Sprite("Rocket", null, -100, 60);
+        GameObject rocket = WithSprite("Rocket", null, -100, 60);
         rocket.AddComponent<Rigidbody2D>();
         rocket.AddComponent<GravBody>();
         rocket.AddComponent<Rocket>();
         Box(rocket, 0.6f, 1.5f, false);
         foreach (string booster in new[] { "left", "right", "forward", "back" })
         {
-            Sprite(booster, rocket).SetActive(false);
+            WithSprite(booster, rocket).SetActive(false);
         }
     }
 
@@ -228,17 +228,17 @@ public static class Level
     {
         Obj("DebrisRing", planet.gameObject).AddComponent<DebrisRing>().radius = 14;
 
-        GameObject ray = Sprite("GodRay", null);
+        GameObject ray = WithSprite("GodRay", null);
         Engine.MakePrefab(ray);
         Obj("GodRaySystem", planet.gameObject).AddComponent<GodRaySystem>().godRayPrefab = ray;
 
-        Sprite("PlanetBackground", planet.gameObject).AddComponent<PlanetBackground>();
+        WithSprite("PlanetBackground", planet.gameObject).AddComponent<PlanetBackground>();
 
-        GameObject bolt = Sprite("LightningBolt", null);
+        GameObject bolt = WithSprite("LightningBolt", null);
         bolt.AddComponent<LightningBolt>();
         Engine.MakePrefab(bolt);
-        Vector3 p = OnSurface(planet, 60, 13);
-        GameObject cloud = Sprite("Cloud", planet.gameObject, p.x, p.y);
+        Vector3 p = OnSurface(60, 13);
+        GameObject cloud = WithSprite("Cloud", planet.gameObject, p.x, p.y);
         cloud.transform.eulerAngles = new Vector3(0, 0, -30);
         cloud.AddComponent<Cloud>().lightningBoltPrefab = bolt;
 
