@@ -315,6 +315,7 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime;
             List<Collider2D> colliders = ActiveColliders();
+            Rigidbody2D[] bodies = colliders.ConvertAll(c => c.attachedRigidbody).ToArray();
             foreach (GameObject go in Engine.Scene)
             {
                 Rigidbody2D rb = go.activeInHierarchy ? go.GetComponent<Rigidbody2D>() : null;
@@ -333,7 +334,7 @@ namespace UnityEngine
                     for (int j = i + 1; j < colliders.Count; j++)
                     {
                         Collider2D a = colliders[i], b = colliders[j];
-                        Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                        Rigidbody2D ra = bodies[i], rb = bodies[j];
                         if (ra == rb && ra != null || !Collides(a, b))
                         {
                             continue;
