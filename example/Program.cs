@@ -79,8 +79,8 @@ public static class Program
     {
         string[] names = words[2].Split('.');
         Type type = TypeNamed(names[0]);
+        // Any other class is read through its static members, such as GUI.labels; PATH is not used.
         object target = null;
-        int first = 1;
         if (type == typeof(GameObject))
         {
             target = Find(words[1]);
@@ -93,34 +93,24 @@ public static class Program
                 throw new ArgumentException(words[1] + " has no " + names[0]);
             }
         }
-        else if (words[0] == "get" && names.Length == 2)
+        for (int i = 1; i < names.Length - 1; i++)
         {
-            // A static member of an engine class, such as GUI.labels; PATH is not used.
-            Console.WriteLine(Format(Read(type, null, names[1])));
-            return;
-        }
-        else
-        {
-            target = Read(type, null, names[1]);
-            first = 2;
-        }
-        for (int i = first; i < names.Length - 1; i++)
-        {
-            target = Read(target, names[i]);
+            target = Read(type, target, names[i]);
+            type = target.GetType();
         }
         string last = names[names.Length - 1];
         if (words[0] == "get")
         {
-            Console.WriteLine(Format(names.Length == 1 ? target : Read(target, last)));
+            Console.WriteLine(Format(names.Length == 1 ? target : Read(type, target, last)));
         }
         else if (words[0] == "set")
         {
-            Write(target, last, words[3]);
+            Write(type, target, last, words[3]);
         }
         else
         {
             string[] args = words.Skip(3).ToArray();
-            MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == last && x.GetParameters().Length == args.Length);
+            MethodInfo m = type.GetMethods().FirstOrDefault(x => x.Name == last && x.GetParameters().Length == args.Length);
             if (m == null)
             {
                 throw new ArgumentException("no method " + last + " with " + args.Length + " arguments");
@@ -170,25 +160,20 @@ public static class Program
         throw new ArgumentException(type.Name + " has no member " + name);
     }
 
-    private static object Read(object target, string name)
+    private static object Read(Type type, object target, string name)
     {
         int index;
         if (target is IList && int.TryParse(name, out index))
         {
             return ((IList)target)[index];
         }
-        return Read(target.GetType(), target, name);
-    }
-
-    private static object Read(Type type, object target, string name)
-    {
         MemberInfo m = Lookup(type, name);
         return m is FieldInfo ? ((FieldInfo)m).GetValue(target) : ((PropertyInfo)m).GetValue(target);
     }
 
-    private static void Write(object target, string name, string text)
+    private static void Write(Type type, object target, string name, string text)
     {
-        MemberInfo m = Lookup(target.GetType(), name);
+        MemberInfo m = Lookup(type, name);
         if (m is FieldInfo)
         {
             ((FieldInfo)m).SetValue(target, Parse(text, ((FieldInfo)m).FieldType));
