@@ -228,15 +228,12 @@ public static class Level
     {
         Obj("DebrisRing", planet.gameObject).AddComponent<DebrisRing>().radius = 14;
 
-        GameObject ray = WithSprite("GodRay", null);
-        Engine.MakePrefab(ray);
+        GameObject ray = Prefab(WithSprite("GodRay", null));
         Obj("GodRaySystem", planet.gameObject).AddComponent<GodRaySystem>().godRayPrefab = ray;
 
         WithSprite("PlanetBackground", planet.gameObject).AddComponent<PlanetBackground>();
 
-        GameObject bolt = WithSprite("LightningBolt", null);
-        bolt.AddComponent<LightningBolt>();
-        Engine.MakePrefab(bolt);
+        GameObject bolt = SpritePrefab<LightningBolt>("LightningBolt");
         Vector3 p = OnSurface(60, 13);
         GameObject cloud = WithSprite("Cloud", planet.gameObject, p.x, p.y);
         cloud.transform.eulerAngles = new Vector3(0, 0, -30);
@@ -304,7 +301,7 @@ public static class Level
         controls.cannonAiming.elements = elements.AddComponent<CannonAimingElements>();
         foreach (string button in new[] { "TurnLeft", "TurnRight", "Fire" })
         {
-            Obj(button, elements).AddComponent<SpriteRenderer>();
+            WithSprite(button, elements);
         }
 
         Obj("TrajectoryProjector").AddComponent<TrajectoryProjector>();
@@ -316,8 +313,8 @@ public static class Level
         water.layer = Prefabs.WATER_TRIGGER_LAYER;
         Box(water, 2.5f, 1, true);
         water.AddComponent<WaterRotation>().splashColor = new Color(0.4f, 0.7f, 1);
-        Obj("WaterSprite", water).AddComponent<SpriteRenderer>();
-        Obj("WaterSprite_dark", water).AddComponent<SpriteRenderer>();
+        WithSprite("WaterSprite", water);
+        WithSprite("WaterSprite_dark", water);
 
         CannonPlanet();
         WorldObjects(planet, prefabs, guiGroup);
