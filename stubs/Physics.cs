@@ -197,7 +197,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         /// <summary>
-        /// How far an unbounded ray is cast; its hits' fractions are of this length.
+        /// How far an unbounded ray is cast.
         /// </summary>
         public const float MaxRayDistance = 100;
 
@@ -493,7 +493,8 @@ namespace UnityEngine
                     RaycastHit2D hit = new RaycastHit2D();
                     hit.collider = c;
                     hit.distance = t;
-                    hit.fraction = t / length;
+                    // The distance in units of the direction's length, as the engine documents it.
+                    hit.fraction = t / direction.magnitude;
                     hits.Add(hit);
                 }
             }

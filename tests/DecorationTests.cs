@@ -108,9 +108,9 @@ public class DecorationTests
         string[] o = Play.Run("call Cloud Cloud.SetThunderstorm true", "step 3", "get Planet/Cloud/LightningBolt(Clone) LightningBolt.goalScale",
             "get Planet/Cloud/LightningBolt(Clone) Transform.localScale", "get Planet/Cloud/LightningBolt(Clone) SpriteRenderer.color",
             "get Planet/Cloud/LightningBolt(Clone) LightningBolt.cloud", "step 1000", "get Planet/Cloud Cloud.thunderstorm", "get Planet/Cloud Transform.childCount");
-        // The ground is 13 below: a fraction 0.13 of the ray's 100.
-        Play.Near(o[0], 0.0005, 0.13 * 0.1 + 0.02);
-        Play.Near(o[1], 0.0005, 0.033, 0.033, 1);
+        // The ground is 13 below: along a unit direction the fraction is the distance.
+        Play.Near(o[0], 0.0005, 13 * 0.1 + 0.02);
+        Play.Near(o[1], 0.0005, 1.32, 1.32, 1);
         // Fading in at 10 a second, from its second frame.
         Assert.Equal(0.4, Play.Numbers(o[2])[3], 3);
         Assert.Equal(new[] { "Cloud", "false", "0" }, o.Skip(3));
@@ -122,7 +122,7 @@ public class DecorationTests
         string[] through = Play.Run("step 1", "set Planet/Cloud Transform.position " + over, "set Planet/Cloud Transform.eulerAngles 0,0," + Play.Numbers(hole[1])[2].ToString(CultureInfo.InvariantCulture),
             "call Cloud Cloud.SetThunderstorm true", "step 2", "get Planet/Cloud/LightningBolt(Clone) LightningBolt.goalScale");
         // Past the ground to the hole's bottom, 1.8 further.
-        Play.Near(through[0], 0.0005, 0.148 * 0.1 + 0.02);
+        Play.Near(through[0], 0.0005, 14.8 * 0.1 + 0.02);
     }
 
     [Fact]
