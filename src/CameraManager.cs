@@ -80,6 +80,7 @@ public class CameraManager : MonoBehaviour {
         followCamera.enabled = true;
         activeCamera = followCamera;
         followCamera.SetLocked(false);
+        target = followCamera.GetTarget();
     }
 
     public void FollowCamera(GravBody body) {

@@ -30,16 +30,18 @@ public class CannonTests
 
         string[] fired = Play.Run(Capture.Concat(AimAndFire).Concat(new[] { "get GolfBall(Clone) Rigidbody2D.velocity", "get Controls Controls.state",
             "get TrajectoryProjector TrajectoryProjector.projectionBullets.0.gameObject.activeSelf", "get MainCamera CannonFollowCamera.enabled",
-            "get Controls Controls.cannonAiming.elements.alpha", "step 400", "get MainCamera FollowCamera.enabled", "get Cannon Cannon.state", "get GolfBall(Clone) Transform.position" }).ToArray());
+            "get Controls Controls.cannonAiming.elements.alpha", "step 400", "get MainCamera FollowCamera.enabled", "call MainCamera CameraManager.IsTarget GolfBall(Clone)", "get Cannon Cannon.state",
+            "get GolfBall(Clone) Transform.position" }).ToArray());
         // Never past 80 degrees; launched along the barrel at 25, less one step of pull and drag.
         Assert.Equal("80", fired[0]);
         double angle = double.Parse(fired[1], CultureInfo.InvariantCulture) * Math.PI / 180;
         float[] v = Play.Numbers(fired[2]);
         Assert.Equal(25 * Math.Cos(angle) / 1.005, v[0], 1);
-        Assert.Equal(new[] { "Ball", "false", "true", "0", "true", "IsIn" }, fired.Skip(3).Take(6));
+        // Followed again on landing, the ball is the camera's target, as a portal jump needs.
+        Assert.Equal(new[] { "Ball", "false", "true", "0", "true", "true", "IsIn" }, fired.Skip(3).Take(7));
 
         // From where it rests, the next shot launches as usual.
-        float[] rest = Play.Numbers(fired[9]);
+        float[] rest = Play.Numbers(fired[10]);
         float dx = rest[0] - 100, dy = rest[1] + 12, d = (float)Math.Sqrt(dx * dx + dy * dy);
         string at = "mouse " + rest[0].ToString(CultureInfo.InvariantCulture) + " " + rest[1].ToString(CultureInfo.InvariantCulture);
         string pull = "mouse " + (rest[0] - dx / d * 2).ToString(CultureInfo.InvariantCulture) + " " + (rest[1] - dy / d * 2).ToString(CultureInfo.InvariantCulture);
