@@ -275,9 +275,10 @@ public class FollowCamera : GameCamera
         
         if (flipAround)
         {
-            // The flip ends, and the button is told, only when the angle matches exactly. This
-            // needs SetFlipButton to have been called.
-            if (Mathf.DeltaAngle(transform.eulerAngles.z, targetAngle) == 0)
+            // The flip ends, and the button is told, once the angle is within 0.01° of the
+            // target, as the angle read back from the rotation is rarely exact. This needs
+            // SetFlipButton to have been called.
+            if (Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.z, targetAngle)) < 0.01f)
             {
                 flipAround = false;
                 flipButton.OnFlipFinish();

@@ -266,6 +266,9 @@ public class GravBody : MonoBehaviour {
         if (collision.gameObject.layer == Prefabs.PLANET_HOLE_TRIGGER_LAYER) {
             if(holes.Contains(collision.gameObject)) {
                 Debug.Log("hole already in list");
+                // Each further collider over the same hole is listed too, so the hole is left
+                // only when the last of them exits.
+                holes.AddLast(collision.gameObject);
             } else {
                 // Only the first overlapping hole switches to an over-hole layer; further holes
                 // just raise the count.
@@ -290,6 +293,7 @@ public class GravBody : MonoBehaviour {
         if (collision.gameObject.tag == "AboveWater") {
             if (aboveWaters.Contains(collision.gameObject)) {
                 Debug.Log("abbove water already in list");
+                aboveWaters.AddLast(collision.gameObject);
             } else {
                 aboveWaterCount++;
 
@@ -338,9 +342,8 @@ public class GravBody : MonoBehaviour {
             RecalcDrag();
         }
         
-        if (collision.gameObject.layer == Prefabs.PLANET_HOLE_TRIGGER_LAYER) {
-            // Unlike enter, exit does not check the holes list, so an untracked exit can push the
-            // count below zero.
+        if (collision.gameObject.layer == Prefabs.PLANET_HOLE_TRIGGER_LAYER && holes.Remove(collision.gameObject) && !holes.Contains(collision.gameObject)) {
+            // Only the exit of a hole's last listed collider lowers the count.
             planetHoleCount--;
 
             if (planetHoleCount == 0) {
@@ -355,7 +358,7 @@ public class GravBody : MonoBehaviour {
             holes.Remove(collision.gameObject);
         }
 
-        if (collision.gameObject.tag == "AboveWater") {
+        if (collision.gameObject.tag == "AboveWater" && aboveWaters.Remove(collision.gameObject) && !aboveWaters.Contains(collision.gameObject)) {
             aboveWaterCount--;
             
             if (aboveWaterCount == 0) {

@@ -119,7 +119,7 @@ public class Portal: MonoBehaviour
 
             if (linkedPortal.flip)
             {
-                gb.rigidBody.velocity = Vector3.Reflect(gb.rigidBody.velocity, transform.rotation * Vector3.right);
+                gb.rigidBody.velocity = Vector3.Reflect(gb.rigidBody.velocity, linkedPortal.transform.rotation * Vector3.right);
             }
             
             gb.teleporterTime = Time.time;

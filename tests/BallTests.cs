@@ -97,6 +97,16 @@ public class BallTests
     }
 
     [Fact]
+    public void BallWithTwoCollidersIsOverAHoleUntilBothLeaveAndAgainWhenItComesBack()
+    {
+        // In and out of the cannon planet's opening, a hole trigger, and in again.
+        string[] o = Play.Run("step 2", "add GolfBall(Clone) CircleCollider2D", "set GolfBall(Clone) Transform.position 100,-3", "step 1",
+            "get GolfBall(Clone) GameObject.layer", "set GolfBall(Clone) Transform.position 100,20", "step 1", "get GolfBall(Clone) GameObject.layer",
+            "set GolfBall(Clone) Transform.position 100,-3", "step 1", "get GolfBall(Clone) GameObject.layer");
+        Assert.Equal(new[] { "11", "8", "11" }, o.Where(x => !x.Contains("already in")));
+    }
+
+    [Fact]
     public void BallInWaterSplashesSinksBehindItAndIsTeedWhereItLastRested()
     {
         // A gentle shot to the right rolls into the pond; it enters on the 15th step.

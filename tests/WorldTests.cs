@@ -74,8 +74,9 @@ public class WorldTests
             "set GolfBall(Clone) Rigidbody2D.velocity 1,2", "step 1",
             "get GolfBall(Clone) Transform.position", "get GolfBall(Clone) Rigidbody2D.velocity");
         Play.Near(o[0], 0.05, -40, 40, 0);
-        // Through the opening at 5; the sideways 0.2 left after a step's pull of 40 comes out mirrored.
-        Play.Near(o[1], 0.01, 5, 0.2 / 1.005);
+        // Through the opening at 5, mirrored along PortalA's own axis, so out of its flipped face; the
+        // sideways 0.2 left after a step's pull of 40 is not mirrored.
+        Play.Near(o[1], 0.01, -5, -0.2 / 1.005);
     }
 
     [Fact]
