@@ -34,7 +34,8 @@ public class CameraManager : MonoBehaviour {
 
         // updating the camera size while taking the aspect ratio into account (now directly based on physical size)
         float widthInInches = Screen.width / Screen.dpi;
-        // Screen.dpi can be 0 on some platforms, which would make these values infinite or NaN.
+        // Screen.dpi can be 0 on some platforms, which makes these values infinite; the main
+        // camera then takes the clamped default size below.
         float heightInInches = Screen.height / Screen.dpi;
 
         float screenHeight = heightInInches * 2.54f;
@@ -47,6 +48,9 @@ public class CameraManager : MonoBehaviour {
         // Only the shared default size is clamped to 12..16; the main camera keeps the unclamped
         // value until a mode sets its own size.
         GameCamera.defaultSize = Mathf.Clamp(GameCamera.defaultSize, 12f, 16f);
+        if (Screen.dpi == 0) {
+            Camera.main.orthographicSize = GameCamera.defaultSize;
+        }
 
         // settings for canvas based on size
         UnityEngine.UI.CanvasScaler canvas = GameObject.Find("GUICanvas").GetComponent<UnityEngine.UI.CanvasScaler>();

@@ -106,6 +106,7 @@ public class GeneratedPlanet : MonoBehaviour {
                     golfHolePrefab = Prefabs.Instance.GolfHole_2048_150;
                 } else {
                     Debug.LogError("Unknown Planet Size");
+                    break;
                 }
 
                 // create it

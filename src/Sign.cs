@@ -53,8 +53,8 @@ public class Sign : MonoBehaviour {
     private void OnMouseDown() {
         Prefabs.Instance.ShowSign(this);
 
-        // hasGlow is never cleared here, so every click restarts the fade at 0.9 alpha.
         if (hasGlow) {
+            hasGlow = false;
             glowFading = true;
             foreach (SpriteRenderer sr in glows) {
                 if (!sr) {

@@ -20,14 +20,14 @@ public class SignCanvas : MonoBehaviour {
     }
 
     private void Update () {
-        // Hiding falls, shrinks and spins until y passes -1000, then deactivates the whole panel,
-        // which also stops Update.
+        // Hiding falls, shrinks and spins until the scale reaches zero or y passes -1000, then
+        // deactivates the whole panel, which also stops Update.
         if (mode == MODE_HIDE) {
             signImage.localPosition += new Vector3(0, -750, 0) * Time.deltaTime;
             signImage.localScale -= scale * Time.deltaTime * 1f;
             signImage.localEulerAngles -= eulers * Time.deltaTime * 1.75f;
             
-            if (signImage.localPosition.y < -1000) {
+            if (signImage.localPosition.y < -1000 || signImage.localScale.x <= 0) {
                 gameObject.SetActive(false);
             }
 
