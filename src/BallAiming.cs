@@ -15,7 +15,7 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 	FingerAiming fingerAiming;
 
 	bool aiming = false;
-	float angleTowardsPlanet;
+	float angleAwayFromPlanet;
 
 
 	Vector3 lastRestingPosition = Vector3.zero;
@@ -76,7 +76,7 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 		aiming = true;
 		
 		fingerAiming.transform.eulerAngles = Vector3.zero;
-		transform.eulerAngles = new Vector3(0, 0, angleTowardsPlanet);
+		transform.eulerAngles = new Vector3(0, 0, angleAwayFromPlanet);
 
 		if (relativeMagnitude > 0)
 		{
@@ -149,7 +149,7 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 
 		// The aiming pivot is rotated to point away from the planet the ball rests on, used by
 		// SetArrow.
-		angleTowardsPlanet = Mathf.Atan2(from.y, from.x) * Mathf.Rad2Deg;
+		angleAwayFromPlanet = Mathf.Atan2(from.y, from.x) * Mathf.Rad2Deg;
 		// Water respawns return here, so it must hold the last position where the ball came to
 		// rest.
 		lastRestingPosition = transform.position;

@@ -19,7 +19,7 @@ public class CameraVelocitySystem
     float velocityConstantSlowdown = 1.72f;
     float velocityRelativeSlowdown = 3f;
 
-    float velocityStopTreshold = 0.1f;
+    float velocityStopThreshold = 0.1f;
     
 
     public CameraVelocitySystem()
@@ -75,10 +75,10 @@ public class CameraVelocitySystem
             float lastY = yLastScrolls[lastScrollsPointer];
             float lastTime = lastScrollTimes[lastScrollsPointer];
 
-            float special = lastTime - firstTime;
+            float timeSpan = lastTime - firstTime;
 
-            xVelocity = (lastX - firstX) / special;
-            yVelocity = (lastY - firstY) / special;
+            xVelocity = (lastX - firstX) / timeSpan;
+            yVelocity = (lastY - firstY) / timeSpan;
         } else if(scrollFrames > 1)
         {
             float firstX = xLastScrolls[0];
@@ -89,10 +89,10 @@ public class CameraVelocitySystem
             float lastY = yLastScrolls[lastScrollsPointer - 1];
             float lastTime = lastScrollTimes[lastScrollsPointer - 1];
             
-            float special = lastTime - firstTime;
+            float timeSpan = lastTime - firstTime;
 
-            xVelocity = (lastX - firstX) / special;
-            yVelocity = (lastY - firstY) / special;
+            xVelocity = (lastX - firstX) / timeSpan;
+            yVelocity = (lastY - firstY) / timeSpan;
         }
         else
         {
@@ -147,12 +147,12 @@ public class CameraVelocitySystem
         xVelocity -= (xVelocity * velocityRelativeSlowdown * Time.deltaTime);
         yVelocity -= (yVelocity * velocityRelativeSlowdown * Time.deltaTime);
 
-        if(Mathf.Abs(xVelocity) < velocityStopTreshold)
+        if(Mathf.Abs(xVelocity) < velocityStopThreshold)
         {
             xVelocity = 0;
         }
 
-        if (Mathf.Abs(yVelocity) < velocityStopTreshold)
+        if (Mathf.Abs(yVelocity) < velocityStopThreshold)
         {
             yVelocity = 0;
         }

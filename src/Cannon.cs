@@ -133,8 +133,8 @@ public class Cannon : MonoBehaviour {
         } else if (state == CannonState.IsOut && fire) {
             // I. calculate launch vector
 
-            float maoth = (barrel.transform.eulerAngles.z + 90) * Mathf.Deg2Rad;
-            Vector3 moveDir = new Vector3(Mathf.Cos(maoth), Mathf.Sin(maoth));
+            float launchAngle = (barrel.transform.eulerAngles.z + 90) * Mathf.Deg2Rad;
+            Vector3 moveDir = new Vector3(Mathf.Cos(launchAngle), Mathf.Sin(launchAngle));
 
             // find out the angle you're launching by looking through all golfballs inside (I only expect 0 or 1 ball(s) to be inside)
             // I could also average the angles weighted by ball size or whatever and launch all balls at that angle
@@ -177,8 +177,8 @@ public class Cannon : MonoBehaviour {
         // A single ball starts 1.5 units out along the barrel; with several balls they all start
         // at the pivot.
         if (content.Count == 1) {
-            float maoth = (barrel.transform.eulerAngles.z + 90) * Mathf.Deg2Rad;
-            Vector3 moveDir = new Vector3(Mathf.Cos(maoth), Mathf.Sin(maoth));
+            float launchAngle = (barrel.transform.eulerAngles.z + 90) * Mathf.Deg2Rad;
+            Vector3 moveDir = new Vector3(Mathf.Cos(launchAngle), Mathf.Sin(launchAngle));
             return barrel.position + moveDir * 1.5f;
         }
         return barrel.transform.position;
@@ -259,7 +259,7 @@ public class Cannon : MonoBehaviour {
     }
 
     // return the normalized vector from the anchor position to the planet center
-    public Vector3 UpVector() {
+    public Vector3 DownVector() {
         return (planet.position - anchor.position).normalized;
     }
 

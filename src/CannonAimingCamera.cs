@@ -136,16 +136,16 @@ public class CannonAimingCamera : GameCamera {
         float cameraAspect = Camera.main.aspect;
         float angle = cannon.GetAimingAngle();
         float angleRad = angle * Mathf.Deg2Rad;
-        Vector3 uv = cannon.UpVector();
-        Vector3 e = new Vector3(0, 0, Mathf.Atan2(uv.y, uv.x) * Mathf.Rad2Deg + 90);
+        Vector3 down = cannon.DownVector();
+        Vector3 e = new Vector3(0, 0, Mathf.Atan2(down.y, down.x) * Mathf.Rad2Deg + 90);
         targetRotation = Quaternion.Euler(e);
 
         // calc position
-        Vector3 p = cannon.GetPivotPosition() - cannon.UpVector() * cannon.GetComeOutHeightScaled(); // pivot - planet.up orangy thingy
+        Vector3 p = cannon.GetPivotPosition() - cannon.DownVector() * cannon.GetComeOutHeightScaled(); // pivot + planet.up orangy thingy
         p.z = transform.position.z;
-        // Moves a further targetSize - 10 toward the planet centre, so with size 35 that is 25
+        // Moves a further targetSize - 10 away from the planet centre, so with size 35 that is 25
         // units.
-        targetPosition = p - cannon.UpVector() * (targetSize - 10f); // close this distance
+        targetPosition = p - cannon.DownVector() * (targetSize - 10f); // close this distance
         targetPosition.z = transform.position.z;
     }
 

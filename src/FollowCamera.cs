@@ -120,7 +120,7 @@ public class FollowCamera : GameCamera
         float planetMaxDist = (targetBody.mvpForce.gravZone.radius * targetBody.mvpForce.gravZone.transform.lossyScale.x) - 10;
         
         float yDiff = (lastScrollDifference.y - yDifference);
-        float horizontalFOV = Camera.main.orthographicSize;
+        float orthographicSize = Camera.main.orthographicSize;
 
         float currentDist = Vector3.Distance(transform.position, planetPos);
         float dist = currentDist;
@@ -135,13 +135,13 @@ public class FollowCamera : GameCamera
         // 10.6, and the orbit distance moves up to 0.25 units toward 1.5 beyond the ball.
         if (yDiff < 0)
         {
-            Camera.main.orthographicSize = horizontalFOV - (yDiff * horizontalFOV) * 0.6f;
-            dist = Mathf.MoveTowards(currentDist, Vector3.Distance(targetBodyPos, planetPos) + 1.5f, -yDiff * (horizontalFOV) * 0.25f);
+            Camera.main.orthographicSize = orthographicSize - (yDiff * orthographicSize) * 0.6f;
+            dist = Mathf.MoveTowards(currentDist, Vector3.Distance(targetBodyPos, planetPos) + 1.5f, -yDiff * (orthographicSize) * 0.25f);
         }
         else if (yDiff > 0)
         {
-            Camera.main.orthographicSize = horizontalFOV - (yDiff * horizontalFOV) * 0.6f;
-            dist = Mathf.MoveTowards(currentDist, Vector3.Distance(targetBodyPos, planetPos) + 1.5f, yDiff * (horizontalFOV) * 0.25f);
+            Camera.main.orthographicSize = orthographicSize - (yDiff * orthographicSize) * 0.6f;
+            dist = Mathf.MoveTowards(currentDist, Vector3.Distance(targetBodyPos, planetPos) + 1.5f, yDiff * (orthographicSize) * 0.25f);
         }
         
         // The size is clamped to 8 to 18 and stored as userSize, the smallest zoom that following

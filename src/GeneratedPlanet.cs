@@ -60,7 +60,7 @@ public class GeneratedPlanet : MonoBehaviour {
 
     public void SpawnHole() {
         // Planet radius in world units; holes are placed on this circle.
-        float sc = transform.localScale.x * GetComponent<CircleCollider2D>().radius;
+        float planetRadius = transform.localScale.x * GetComponent<CircleCollider2D>().radius;
 
         bool locFound = false;
         int whileCount = 0;
@@ -70,8 +70,8 @@ public class GeneratedPlanet : MonoBehaviour {
             
             // get random position on planet
             float angle = Random.Range(0f, 360f);
-            float platx = Mathf.Cos(angle * Mathf.Deg2Rad) * sc;
-            float platy = Mathf.Sin(angle * Mathf.Deg2Rad) * sc;
+            float platx = Mathf.Cos(angle * Mathf.Deg2Rad) * planetRadius;
+            float platy = Mathf.Sin(angle * Mathf.Deg2Rad) * planetRadius;
             Vector3 testPosition = transform.position + new Vector3(platx, platy, 0);
 
 

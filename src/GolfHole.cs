@@ -13,14 +13,14 @@ public class GolfHole : MonoBehaviour
 
         float planetRadius = c.radius * scaleConstant;
 
-        Vector3 towardsTheCenter = (this.transform.position - transform.parent.position).normalized;
+        Vector3 awayFromTheCenter = (this.transform.position - transform.parent.position).normalized;
         // Subtracting 90 turns the outward direction into a z rotation whose local up points away
         // from the centre.
-        float angle = Mathf.Atan2(towardsTheCenter.y, towardsTheCenter.x) * Mathf.Rad2Deg - 90;
+        float angle = Mathf.Atan2(awayFromTheCenter.y, awayFromTheCenter.x) * Mathf.Rad2Deg - 90;
 
         
 
-        this.transform.position = transform.parent.position + (new Vector3(towardsTheCenter.x, towardsTheCenter.y, 0) * planetRadius);
+        this.transform.position = transform.parent.position + (new Vector3(awayFromTheCenter.x, awayFromTheCenter.y, 0) * planetRadius);
         this.transform.eulerAngles = new Vector3(0, 0, angle);
     }
     

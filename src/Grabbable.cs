@@ -258,9 +258,9 @@ public class Grabbable: MonoBehaviour
 
         returning = false;
 
-        Transform blackhole = gravBody.mvpForce.gravZone.transform.parent;
+        Transform planet = gravBody.mvpForce.gravZone.transform.parent;
         // Radius in world units, assuming uniform scale because only x is used.
-        planetRadius = blackhole.GetComponent<CircleCollider2D>().radius * blackhole.lossyScale.x;
+        planetRadius = planet.GetComponent<CircleCollider2D>().radius * planet.lossyScale.x;
     }
 
     public void OnDragEnd()

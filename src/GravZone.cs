@@ -16,14 +16,14 @@ public class GravZone : MonoBehaviour {
 
     public bool isAtmosphere;
 
-    private CircleCollider2D zoneColldier;
+    private CircleCollider2D zoneCollider;
     
     /// <summary>
     /// Valid only after Start has cached the collider.
     /// </summary>
     public float radius {
         get {
-            return zoneColldier.radius;
+            return zoneCollider.radius;
         }
     }
 
@@ -32,7 +32,7 @@ public class GravZone : MonoBehaviour {
         GravManager.Instance.RegisterZone(this);
         debugLineColor = new Color(UnityEngine.Random.Range(0.6f, 1), UnityEngine.Random.Range(0.6f, 1), UnityEngine.Random.Range(0.6f, 1f));
 
-        zoneColldier = GetComponent<CircleCollider2D>();
+        zoneCollider = GetComponent<CircleCollider2D>();
 
         if (isAtmosphere) {
             gameObject.layer = Prefabs.ATMOSPHERE_LAYER;
@@ -48,6 +48,6 @@ public class GravZone : MonoBehaviour {
     }
 
     public bool Intersects(Collider2D other) {
-        return zoneColldier.IsTouching(other);
+        return zoneCollider.IsTouching(other);
     }
 }

@@ -35,7 +35,7 @@ public class BallTests
     public void BallComesToRestOnTheGroundAndShowsTheHandle()
     {
         string[] o = Play.Run("step 40", "get GolfBall(Clone) GolfBall.sleeping", "get GolfBall(Clone) Rigidbody2D.drag", "step 60",
-            "get GolfBall(Clone) GolfBall.sleeping", "get GolfBall(Clone) Rigidbody2D.constraints", "get BallAiming BallAiming.angleTowardsPlanet",
+            "get GolfBall(Clone) GolfBall.sleeping", "get GolfBall(Clone) Rigidbody2D.constraints", "get BallAiming BallAiming.angleAwayFromPlanet",
             "get BallAiming BallAiming.fingerAiming.gameObject.activeSelf", "get BallAiming BallAiming.fingerAiming.transform.position");
         // On the ground, not yet still for long enough; its drag is the atmosphere's plus the ground's.
         Assert.Equal(new[] { "false", "1.75", "true", "FreezeAll" }, o.Take(4));
