@@ -181,9 +181,7 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 
 	public void SetDisabled (bool d)
 	{
-		bool enabled = !d;
-	
-		disabled = !enabled;
+		disabled = d;
 		fingerAiming.gameObject.SetActive(!d);
 	}
 
@@ -201,7 +199,7 @@ public class BallAiming : MonoBehaviour, IBallEventListener
 
 		// The new ball appears at this object's position, so callers move the transform before
 		// calling Spawn.
-		GameObject ball = Object.Instantiate(golfBallPrefab) as GameObject;
+		GameObject ball = Object.Instantiate(golfBallPrefab);
 		ball.transform.position = transform.position;
 		activeBall = ball.GetComponent<GolfBall>();
 

@@ -39,7 +39,7 @@ public class Cannon : MonoBehaviour {
         barrel = basis.transform.Find("Barrel");
         anchor = transform.parent;
         // Expected hierarchy: planet, then anchor, then this cannon.
-        planet = (Transform) anchor.parent; // planet
+        planet = anchor.parent; // planet
 
         // initialize anchor rotation
         Vector3 uv = (anchor.position - planet.position).normalized;

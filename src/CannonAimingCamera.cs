@@ -177,7 +177,7 @@ public class CannonAimingCamera : GameCamera {
         TrajectoryProjector.Instance.bulletScale = s;
         TrajectoryProjector.Instance.bulletSpacing = space;
         // 768 / 36 truncates to 21 bullets.
-        TrajectoryProjector.Instance.numBullets = (int) (768 / space);
+        TrajectoryProjector.Instance.numBullets = 768 / space;
     }
 
     public Cannon GetCannon() {

@@ -57,7 +57,7 @@ public class Debris : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         angle += Time.deltaTime * speed;
-        float angleRad = angle * 0.0174532925f;
+        float angleRad = angle * Mathf.Deg2Rad;
 
         Vector3 position = transform.localPosition;
 

@@ -55,7 +55,7 @@ public class DebrisRing : MonoBehaviour
 
     public void SpawnDebris()
     {
-        GameObject debris = (GameObject)GameObject.Instantiate(prefab);
+        GameObject debris = GameObject.Instantiate(prefab);
         debris.transform.SetParent(this.transform);
 
         Vector3 pos = Vector3.zero;

@@ -155,8 +155,7 @@ public class FingerAiming : MonoBehaviour
         {
             if (zoomPosition == Vector3.zero)
             {
-                Vector3 worldZoom = c.ScreenToWorldPoint(zoomPos);
-                zoomPosition = worldZoom;
+                zoomPosition = c.ScreenToWorldPoint(zoomPos);
             }
 
             // A negative amount grows the view by 4 units per second and pushes the camera away

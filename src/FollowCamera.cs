@@ -81,7 +81,7 @@ public class FollowCamera : GameCamera
             Vector3 difference = scrollingStartMousePosition - Input.mousePosition;
             // Dividing by screen height makes drags resolution-independent: a full-height drag is
             // 1.0.
-            difference /= (float)Screen.height;
+            difference /= Screen.height;
 
             ApplyScroll(difference.x, difference.y);
             

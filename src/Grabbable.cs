@@ -95,7 +95,7 @@ public class Grabbable: MonoBehaviour
                 // While returning, the body moves away from the gravity centre at 12 units per
                 // second until a box cast finds it clear, then it releases on its own.
                 transform.position += (lastDragPosition - gravBody.mvpForce.position).normalized * Time.deltaTime * 12;
-                RaycastHit2D[] hits = Physics2D.BoxCastAll((Vector2)transform.position, boxCastSize, transform.eulerAngles.z, Vector2.zero, 0, mask);
+                RaycastHit2D[] hits = Physics2D.BoxCastAll(transform.position, boxCastSize, transform.eulerAngles.z, Vector2.zero, 0, mask);
                 if(IsCollisionFree(hits))
                 {
                     canRelease = true;
@@ -132,7 +132,7 @@ public class Grabbable: MonoBehaviour
                 velocity = 2 + d * 4;
                 if (velocity > 32) velocity = 32;
 
-                RaycastHit2D[] hits = Physics2D.BoxCastAll((Vector2)transform.position, boxCastSize, transform.eulerAngles.z, Vector2.zero, 0, mask);
+                RaycastHit2D[] hits = Physics2D.BoxCastAll(transform.position, boxCastSize, transform.eulerAngles.z, Vector2.zero, 0, mask);
                 if (IsCollisionFree(hits))
                 {
                     canRelease = true;
@@ -301,7 +301,7 @@ public class Grabbable: MonoBehaviour
 
             for (float d = 0; d < 10; d += 0.25f)
             {
-                RaycastHit2D[] backHits = Physics2D.BoxCastAll((Vector2)(dragStartPosition + pushDirection * d), boxCastSize, dragAngle, Vector2.zero, 0, mask);
+                RaycastHit2D[] backHits = Physics2D.BoxCastAll(dragStartPosition + pushDirection * d, boxCastSize, dragAngle, Vector2.zero, 0, mask);
                 if(IsCollisionFree(backHits))
                 {
                     // The extra 0.02 keeps the found spot from touching what was tested.

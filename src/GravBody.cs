@@ -182,12 +182,10 @@ public class GravBody : MonoBehaviour {
             speed = 16;
         }
 
-        GravBody gb = GetComponent<GravBody>();
-
-        Vector3 positionDelta = gameObject.transform.position - gb.mvpForce.position;
+        Vector3 positionDelta = gameObject.transform.position - mvpForce.position;
         float angle = Mathf.Atan2(positionDelta.y, positionDelta.x);
 
-        float range = gb.mvpForce.gravZone.radius / 2;
+        float range = mvpForce.gravZone.radius / 2;
 
         for (int i = 0; i < 50; i++) {
 
@@ -195,7 +193,7 @@ public class GravBody : MonoBehaviour {
             WaterParticle waterParticle = waterParticleInstance.GetComponent<WaterParticle>();
 
             waterParticle.SetColor(water.GetSplashColor());
-            waterParticle.Launch(gb.mvpForce.position, angle, speed, range);
+            waterParticle.Launch(mvpForce.position, angle, speed, range);
         }
     }
 

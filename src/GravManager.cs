@@ -80,7 +80,7 @@ public class GravManager : MonoBehaviour {
 
         if (body.isOnFlatGravity) {
             FlatGravity flat = body.GetFlatGravity();
-            sum = (Vector2)flat.GetDirection() * body.mass * flat.acceleration;
+            sum = flat.GetDirection() * body.mass * flat.acceleration;
         }
 
         body.mvpForce = strongest;

@@ -17,8 +17,7 @@ public class InitialVelocity : MonoBehaviour {
     }
 
     public void ApplyVelocity(float angle, float magnitude) {
-        // Degrees to radians, pi/180.
-        float angleRad = 0.0174532925f * angle;
+        float angleRad = Mathf.Deg2Rad * angle;
         Vector2 direction = new Vector2(Mathf.Cos(angleRad), Mathf.Sin(angleRad));
 
         GetComponent<GravBody>().SetVelocity(direction * magnitude); 

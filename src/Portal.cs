@@ -106,7 +106,7 @@ public class Portal: MonoBehaviour
             {
                 // In portal space x is the speed through the opening; it keeps its sign and gets
                 // at least 5 units per second.
-                Vector3 tmp = Quaternion.Euler(0, 0, -transform.eulerAngles.z) * (Vector3)gb.rigidBody.velocity;
+                Vector3 tmp = Quaternion.Euler(0, 0, -transform.eulerAngles.z) * gb.rigidBody.velocity;
                 if(tmp.x > 0) {
                     if (tmp.x < minOutVelocity) tmp.x = minOutVelocity;
                 }

@@ -72,7 +72,6 @@ public class Sign : MonoBehaviour {
     }
 
     public Vector3 GetSpawnWorldPosition() {
-        Vector3 pos = transform.Find("SignSpawn").position;
-        return pos;
+        return transform.Find("SignSpawn").position;
     }
 }

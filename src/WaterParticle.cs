@@ -56,9 +56,7 @@ public class WaterParticle : MonoBehaviour
         // Speed is 0.42 to 0.98 times ballForce (0.6 to 1.4, times 0.7).
         float randomForce = Random.Range(0.6f, 1.4f) * ballForce * 0.7f;
 
-        Vector3 particleVelocity = new Vector3(Mathf.Cos(randomAngle), Mathf.Sin(randomAngle)) * randomForce;
-
-        velocity = particleVelocity;
+        velocity = new Vector3(Mathf.Cos(randomAngle), Mathf.Sin(randomAngle)) * randomForce;
 
         float s = Random.Range(0.5f, 1.2f);
         this.transform.localScale = new Vector3(s, s, 1);
