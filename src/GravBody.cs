@@ -352,8 +352,6 @@ public class GravBody : MonoBehaviour {
                 }
                
             }
-
-            holes.Remove(collision.gameObject);
         }
 
         if (collision.gameObject.tag == "AboveWater" && aboveWaters.Remove(collision.gameObject) && !aboveWaters.Contains(collision.gameObject)) {
@@ -363,8 +361,6 @@ public class GravBody : MonoBehaviour {
                 // Sorting is restored directly even if grabbed, unlike the enter path.
                 spriteRenderer.sortingLayerID = originalSortingLayer;
             }
-
-            aboveWaters.Remove(collision.gameObject);
         } else if (collision.gameObject.tag == "CannonHole") {
             Cannon cannon = collision.gameObject.GetComponent<CannonHole>().GetCannon();
             cannon.RemoveContent(this);
